@@ -91,8 +91,7 @@ namespace ZalteVo
                 Object.Instantiate(hAtPrefab);
                 isHATspawned = true;
             }
-
-            if (isHATspawned)
+            else
             {
                 SM.PlayGlobalUISound(SM.GlobalUISound.Error, base.transform.position);
             }
