@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using FistVR;
 using UnityEngine;
 using Xunit;
@@ -38,6 +39,12 @@ static class Scene
         return child;
     }
 
+    /// <summary>Wires each named GameObject field to a new part of the component's prefab, as the editor would.</summary>
+    public static void Parts(Component c, params string[] fields)
+    {
+        foreach (string field in fields) c.GetType().GetField(field).SetValue(c, Child(c.gameObject, field));
+    }
+
     /// <summary>Puts a copy of the prefab into the scene, as the game does, and returns its T.</summary>
     public static T Play<T>(GameObject prefab) => UnityEngine.Object.Instantiate(prefab).GetComponent<T>();
 
@@ -45,6 +52,10 @@ static class Scene
     {
         for (int i = 0; i < Math.Round(seconds / frame); i++) Host.Frame(frame);
     }
+
+    /// <summary>The objects of that name in the scene.</summary>
+    public static GameObject[] Named(string name) =>
+        Resources.FindObjectsOfTypeAll(typeof(Transform)).Select(t => ((Transform)t).gameObject).Where(g => g.name == name).ToArray();
 
     public static int Count(string text) => Log.ToString().Split(text).Length - 1;
 }
