@@ -33,7 +33,7 @@ var items = new Dictionary<string, string>
     ["EFT JuiceBox Green"] = "JuiceBox Green", ["EFT JuiceBox Red"] = "JuiceBox Red", ["EFT JuiceBox Yellow"] = "JuiceBox Yellow",
 };
 foreach (var item in items)
-    IM.SpawnerIDs[item.Key] = new ItemSpawnerID { ItemID = item.Key, MainObject = new FVRObject { Prefab = Host.Prefab(item.Value) } };
+    IM.SpawnerIDs[item.Key] = new ItemSpawnerID { MainObject = new FVRObject { Prefab = Host.Prefab(item.Value) } };
 IM.GetSpawnerID("EFT Foods hAtSystem").MainObject.Prefab.AddComponent<HungryAndThirsty>();
 GameObject beefCan = IM.GetSpawnerID("EFT BeefCan").MainObject.Prefab;
 BeefCan parts = beefCan.AddComponent<BeefCan>();

@@ -17,15 +17,13 @@ namespace BepInEx
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class BepInProcess : Attribute
     {
-        public string ProcessName;
-        public BepInProcess(string ProcessName) { this.ProcessName = ProcessName; }
+        public BepInProcess(string ProcessName) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class BepInDependency : Attribute
     {
-        public string DependencyGUID, MinimumVersion;
-        public BepInDependency(string DependencyGUID, string MinimumVersion) { this.DependencyGUID = DependencyGUID; this.MinimumVersion = MinimumVersion; }
+        public BepInDependency(string DependencyGUID, string MinimumVersion) { }
     }
 
     public abstract class BaseUnityPlugin : MonoBehaviour

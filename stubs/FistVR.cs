@@ -105,7 +105,6 @@ namespace FistVR
 
     public class ItemSpawnerID
     {
-        public string ItemID;
         public FVRObject MainObject;
     }
 

@@ -172,7 +172,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
     }
 
     public static class Random
@@ -197,7 +196,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !Dead(o);
         public override bool Equals(object other) => other is Object o ? this == o : other == null && Dead(this);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
         public static T Instantiate<T>(T original) where T : Object => Host.Clone(original, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Host.Clone(original, parent, null);
@@ -381,15 +379,14 @@ namespace UnityEngine
 
     public class Collision { }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Impulse, VelocityChange }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
         public float mass = 1f, drag;
 
-        Vector3 Change(Vector3 f, ForceMode mode) => mode == ForceMode.Force ? f / mass * Time.deltaTime
-            : mode == ForceMode.Acceleration ? f * Time.deltaTime : mode == ForceMode.Impulse ? f / mass : f;
+        Vector3 Change(Vector3 f, ForceMode mode) => mode == ForceMode.Impulse ? f / mass : f;
         public void AddForce(Vector3 force, ForceMode mode) => velocity += Change(force, mode);
         public void AddRelativeForce(Vector3 force, ForceMode mode) => AddForce(transform.rotation * force, mode);
         public void AddRelativeTorque(Vector3 torque, ForceMode mode) => angularVelocity += Change(transform.rotation * torque, mode);
@@ -533,7 +530,6 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             now += deltaTime;
-            Time.time = (float)now;
             List<MonoBehaviour> running = Running(Live()).ToList();
             foreach (MonoBehaviour b in running.Where(b => !b.started))
             {

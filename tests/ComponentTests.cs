@@ -67,16 +67,20 @@ public class ComponentTests
         Assert.False(part.gameObject.activeSelf);
     }
 
+    static T Geometry<T, TMain>() where T : MonoBehaviour where TMain : FVRPhysicalObject
+    {
+        GameObject prefab = Host.Prefab("Helmet");
+        T parts = prefab.AddComponent<T>();
+        typeof(T).GetField("mainObj").SetValue(parts, prefab.AddComponent<TMain>());
+        Scene.Parts(parts, "staticGEO", "movingGEO");
+        return Scene.Play<T>(prefab);
+    }
+
     [Fact]
     public void MovingGeometryShowsOnlyInThePlayersSlot()
     {
         Scene.Load();
-        GameObject prefab = Host.Prefab("Helmet");
-        FollowHeadOnSloted parts = prefab.AddComponent<FollowHeadOnSloted>();
-        parts.mainObj = prefab.AddComponent<FVRPhysicalObject>();
-        parts.staticGEO = Scene.Child(prefab, "Static");
-        parts.movingGEO = Scene.Child(prefab, "Moving");
-        FollowHeadOnSloted geo = Scene.Play<FollowHeadOnSloted>(prefab);
+        FollowHeadOnSloted geo = Geometry<FollowHeadOnSloted, FVRPhysicalObject>();
         foreach ((FVRQuickBeltSlot slot, bool worn) in new (FVRQuickBeltSlot, bool)[] { (Slot(true), true), (Slot(false), false), (Slot(true), true), (null, false) })
         {
             geo.mainObj.m_quickbeltSlot = slot;
@@ -90,12 +94,7 @@ public class ComponentTests
     public void AttachmentFollowsTheHeadInItsOwnSlotNotThroughItsMount()
     {
         Scene.Load();
-        GameObject prefab = Host.Prefab("NVG");
-        FollowHeadOnSlotedAttach parts = prefab.AddComponent<FollowHeadOnSlotedAttach>();
-        parts.mainObj = prefab.AddComponent<FVRFireArmAttachment>();
-        parts.staticGEO = Scene.Child(prefab, "Static");
-        parts.movingGEO = Scene.Child(prefab, "Moving");
-        FollowHeadOnSlotedAttach geo = Scene.Play<FollowHeadOnSlotedAttach>(prefab);
+        FollowHeadOnSlotedAttach geo = Geometry<FollowHeadOnSlotedAttach, FVRFireArmAttachment>();
         FVRFireArmAttachmentMount mount = new GameObject("Mount").AddComponent<FVRFireArmAttachmentMount>();
         mount.MyObject = mount.gameObject.AddComponent<FVRPhysicalObject>();
         mount.MyObject.m_quickbeltSlot = Slot(true);

@@ -30,7 +30,7 @@ public class PluginTests
         string[] items = { "hAtSystem", "BeefCan", "MRE", "WaterBottle", "JuiceBox Green", "JuiceBox Red", "JuiceBox Yellow" };
         string[] ids = { "EFT Foods hAtSystem", "EFT BeefCan", "EFT MRE", "EFT WatterBottle", "EFT JuiceBox Green", "EFT JuiceBox Red", "EFT JuiceBox Yellow" };
         for (int i = 0; i < ids.Length; i++)
-            IM.SpawnerIDs[ids[i]] = new ItemSpawnerID { ItemID = ids[i], MainObject = new FVRObject { Prefab = Host.Prefab(items[i]) } };
+            IM.SpawnerIDs[ids[i]] = new ItemSpawnerID { MainObject = new FVRObject { Prefab = Host.Prefab(items[i]) } };
         WristMenuAPI.Buttons.Clear();
         GameObject menu = Host.Prefab("WristMenu");
         menu.AddComponent<FVRWristMenu2>();
