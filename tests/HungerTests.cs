@@ -23,7 +23,7 @@ public class HungerTests
         parts.canEat = Scene.Child(prefab, "EatSound").AddComponent<AudioSource>();
         parts.canOpen = Scene.Child(prefab, "OpenSound").AddComponent<AudioSource>();
         parts.dry = 30f;
-        parts.refill = 25f;
+        parts.refill = 60f;
         can = Scene.Play<BeefCan>(prefab);
     }
 
@@ -61,14 +61,13 @@ public class HungerTests
         Assert.True(can.canEat.isPlaying);
         Assert.False(can.beef.activeSelf);
         Assert.False(can.gameObject.activeSelf);
-        float hunger = hAt.levelOfHungry, thirst = hAt.levelOfThirsty;
-        Assert.InRange(hunger, 74.9f, 75f);
-        Assert.InRange(thirst, 69.9f, 70f);
+        Assert.InRange(hAt.levelOfHungry, 109.9f, 110f);
+        Assert.InRange(hAt.levelOfThirsty, 69.9f, 70f);
         can.gameObject.SetActive(true);
         can.canEat.Stop();
         Host.Frame(0.02f);
         Assert.False(can.canEat.isPlaying);
-        Assert.True(hAt.levelOfHungry < hunger);
+        Assert.InRange(hAt.levelOfHungry, 99.9f, 100f);
     }
 
     [Fact]
