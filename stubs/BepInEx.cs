@@ -10,8 +10,8 @@ namespace BepInEx
     [AttributeUsage(AttributeTargets.Class)]
     public class BepInPlugin : Attribute
     {
-        public string GUID, Name, Version;
-        public BepInPlugin(string GUID, string Name, string Version) { this.GUID = GUID; this.Name = Name; this.Version = Version; }
+        public string Name, Version;
+        public BepInPlugin(string GUID, string Name, string Version) { this.Name = Name; this.Version = Version; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -37,9 +37,9 @@ namespace BepInEx.Logging
 {
     public class ManualLogSource
     {
-        public string SourceName;
-        public ManualLogSource(string sourceName) { SourceName = sourceName; }
-        public void LogMessage(object data) => Console.WriteLine($"[Message: {SourceName}] {data}");
+        readonly string sourceName;
+        public ManualLogSource(string sourceName) { this.sourceName = sourceName; }
+        public void LogMessage(object data) => Console.WriteLine($"[Message: {sourceName}] {data}");
     }
 }
 

@@ -31,7 +31,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -374,7 +373,7 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center, size = new Vector3(1, 1, 1);
+        public Vector3 size = new Vector3(1, 1, 1);
     }
 
     public class Collision { }
@@ -395,13 +394,13 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Rigidbody rigidbody;
-        public Vector3 point, normal;
+        public Vector3 normal;
         public float distance;
     }
 
     public static class Physics
     {
-        // Against the boxes of the colliders in the scene, unturned, at their objects' positions.
+        // Against the boxes of the colliders in the scene, unturned, centred on their objects.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
@@ -409,7 +408,7 @@ namespace UnityEngine
             direction = direction.normalized;
             foreach (BoxCollider box in Host.Live().Where(g => (layerMask & (1 << g.layer)) != 0).SelectMany(g => g.components).OfType<BoxCollider>())
             {
-                Vector3 c = box.transform.position + box.center;
+                Vector3 c = box.transform.position;
                 float near = 0f, far = hit ? hitInfo.distance : maxDistance;
                 int axis = -1;
                 for (int i = 0; i < 3 && near <= far; i++)
@@ -429,7 +428,7 @@ namespace UnityEngine
                 for (Transform t = box.transform; t != null && body == null; t = t.parent) body = t.GetComponent<Rigidbody>();
                 var normal = new float[3];
                 normal[axis] = direction[axis] > 0 ? -1f : 1f;
-                hitInfo = new RaycastHit { rigidbody = body, distance = near, point = origin + direction * near, normal = new Vector3(normal[0], normal[1], normal[2]) };
+                hitInfo = new RaycastHit { rigidbody = body, distance = near, normal = new Vector3(normal[0], normal[1], normal[2]) };
                 hit = true;
             }
             return hit;
