@@ -166,6 +166,16 @@ namespace UnityEngine
         public const float Deg2Rad = (float)(Math.PI / 180.0), Rad2Deg = (float)(180.0 / Math.PI);
         public static float Clamp(float value, float min, float max) => Math.Min(Math.Max(value, min), max);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0f, 1f);
+
+        // Eases toward the target angle the short way round, as Vector3.SmoothDamp does along one axis.
+        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
+        {
+            float turn = ((target - current) % 360f + 540f) % 360f - 180f;
+            Vector3 velocity = new Vector3(currentVelocity, 0, 0);
+            float angle = Vector3.SmoothDamp(new Vector3(current, 0, 0), new Vector3(current + turn, 0, 0), ref velocity, smoothTime).x;
+            currentVelocity = velocity.x;
+            return angle;
+        }
     }
 
     public static class Time

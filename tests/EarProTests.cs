@@ -36,6 +36,13 @@ public class EarProTests
         Assert.Equal(100f, set.alf.cutoffFrequency);
         Host.Frame(0.02f);
         Assert.Equal(200f, set.alf.cutoffFrequency);
+
+        UnityEngine.Object.Destroy(set.gameObject);
+        Host.Frame(0.02f);
+        float cutoff = set.alf.cutoffFrequency;
+        GM.CurrentSceneSettings.OnShotFired(null);
+        Assert.Equal(cutoff, set.alf.cutoffFrequency);
+        Assert.Equal(1f, AudioListener.volume);
     }
 
     [Fact]
@@ -97,9 +104,11 @@ public class EarProTests
         Assert.False(ear.whole.activeSelf);
         Assert.Equal(1f, AudioListener.volume);
 
-        float cutoff = ear.alf.cutoffFrequency;
+        ear.mainOBJ.m_quickbeltSlot = Slot();
         UnityEngine.Object.Destroy(ear.gameObject);
         Host.Frame(0.02f);
+        Assert.Equal(1f, AudioListener.volume);
+        float cutoff = ear.alf.cutoffFrequency;
         GM.CurrentSceneSettings.OnShotFired(null);
         GM.CurrentSceneSettings.OnSosiggunFired(null);
         Assert.Equal(cutoff, ear.alf.cutoffFrequency);
@@ -120,6 +129,10 @@ public class EarProTests
             Assert.Equal(active, ear.whole.activeSelf);
             Assert.Equal(active ? 1.5f : 1f, AudioListener.volume);
         }
+        ear.mainOBJ.m_quickbeltSlot = slot;
+        UnityEngine.Object.Destroy(ear.gameObject);
+        Host.Frame(0.02f);
+        Assert.Equal(1f, AudioListener.volume);
     }
 
     [Fact]
@@ -134,5 +147,8 @@ public class EarProTests
             Assert.Equal(active, ear.whole.activeSelf);
             Assert.Equal(active ? 1.5f : 1f, AudioListener.volume);
         }
+        UnityEngine.Object.Destroy(ear.gameObject);
+        Host.Frame(0.02f);
+        Assert.Equal(1f, AudioListener.volume);
     }
 }

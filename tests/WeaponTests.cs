@@ -51,10 +51,12 @@ public class WeaponTests
         var radar = new GameObject("RadarTriggerTrue").AddComponent<Radar1S91>();
         radar.enabled = false;
         radar.mark = Scene.Child(radar.gameObject, "2k11Mark");
-        radar.mark.transform.position = new Vector3(0, 500, 1000);
+        radar.mark.transform.position = new Vector3(1000, 500, 1000);
         launcher.gameObject.SendMessage("OnTriggerStay", radar.gameObject.AddComponent<BoxCollider>());
         Scene.Run(8.9f);
         Assert.True(launcher.frameX.transform.localEulerAngles.x < 5f);
+        Assert.True(Vector3.Angle(launcher.lookatobj.transform.forward, radar.mark.transform.position - launcher.lookatobj.transform.position) < 1f);
+        Assert.InRange(launcher.frameY.transform.localEulerAngles.y, 44f, 46f);
         Assert.Empty(Scene.Named("Missile(Clone)"));
         Scene.Run(0.2f);
         Assert.Equal(launcher.launchposL.transform.position, Assert.Single(Scene.Named("Missile(Clone)")).transform.position);
@@ -229,7 +231,7 @@ public class WeaponTests
         Assert.Same(a, joint.connectedBody);
         Assert.Equal(new[] { ConfigurableJointMotion.Locked, ConfigurableJointMotion.Locked, ConfigurableJointMotion.Locked }, new[] { joint.xMotion, joint.yMotion, joint.zMotion });
         Assert.Null(gun.objA);
-        LineRenderer line = b.GetComponent<LineRenderer>();
+        LineRenderer line = b.GetComponentInChildren<LineRenderer>();
         Assert.Same(gun.mathinge, line.material);
         Assert.Equal((a.transform.position, b.transform.position, 0.01f), (line.GetPosition(0), line.GetPosition(1), line.startWidth));
         Assert.Equal(2, Scene.Count("Generic sound played"));

@@ -53,6 +53,7 @@ namespace PelriVia
             if (bundle == null)
             {
                 Debug.Log("Failed to load AssetBundle!");
+                return;
             }
             // get the hAtSystem
             hAtSystem = bundle.LoadAsset<GameObject>("Null");

@@ -98,5 +98,10 @@ namespace PrineRen
                 AudioListener.volume = soundvolumeNorm;
             }
         }
+        private void OnDestroy()
+        {
+            GM.CurrentSceneSettings.ShotFiredEvent -= OnShotFired;
+            AudioListener.volume = soundvolumeNorm;
+        }
     }
 }

@@ -114,7 +114,7 @@ namespace PrineRen
 
                     }
 
-                    lookatobj.transform.eulerAngles = Vector3.RotateTowards(lookatobj.transform.forward, radar.mark.gameObject.transform.position, 360, 360);
+                    lookatobj.transform.forward = Vector3.RotateTowards(lookatobj.transform.forward, radar.mark.gameObject.transform.position - lookatobj.transform.position, 360, 360);
 
 
                     frameX.transform.localEulerAngles = new Vector3(Mathf.Lerp(frameX.transform.localEulerAngles.x, 0, 0.1f), 0, 0);
@@ -140,8 +140,8 @@ namespace PrineRen
             }
 
 
-            // Yaw of frameY eases toward the aiming object's yaw with a 2 s smooth time.
-            frameY.transform.localEulerAngles = Vector3.SmoothDamp(frameY.transform.localEulerAngles, new Vector3(0, lookatobj.transform.localEulerAngles.y, 0), ref yvel, 2f);
+            // Yaw of frameY eases toward the aiming object's yaw with a 2 s smooth time, the short way round.
+            frameY.transform.localEulerAngles = new Vector3(0, Mathf.SmoothDampAngle(frameY.transform.localEulerAngles.y, lookatobj.transform.localEulerAngles.y, ref yvel.y, 2f), 0);
             
 
             if(reloadL >= 0)

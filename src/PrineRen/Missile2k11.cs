@@ -248,6 +248,13 @@ namespace PrineRen
 
         }
 
+        // FX and targrot are detached each frame, so they are destroyed with the missile.
+        void OnDestroy()
+        {
+            Destroy(FX);
+            Destroy(targrot);
+        }
+
         /// <summary>
         /// Turns tr_self by the smallest rotation that brings its local directionAxis onto the
         /// direction toward lookPos.

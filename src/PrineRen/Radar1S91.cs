@@ -220,7 +220,9 @@ namespace PrineRen
 				
 				{
 					
-					airtarg = null;
+					nearestAI = null;
+					
+					mark.SetActive(false);
 					
 				}
 				

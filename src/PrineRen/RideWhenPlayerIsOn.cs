@@ -57,14 +57,20 @@ namespace PrineRen
         void OnDisable()
         {
 
-            GM.CurrentMovementManager.gameObject.transform.SetParent(null);
-            GM.CurrentMovementManager.gameObject.transform.eulerAngles = new Vector3(0, GM.CurrentMovementManager.gameObject.transform.eulerAngles.y, 0);
+            if (GM.CurrentMovementManager.gameObject.transform.parent == parent.transform)
+            {
+                GM.CurrentMovementManager.gameObject.transform.SetParent(null);
+                GM.CurrentMovementManager.gameObject.transform.eulerAngles = new Vector3(0, GM.CurrentMovementManager.gameObject.transform.eulerAngles.y, 0);
+            }
         }
 
         void OnDestroy()
         {
-            GM.CurrentMovementManager.gameObject.transform.SetParent(null);
-            GM.CurrentMovementManager.gameObject.transform.eulerAngles = new Vector3(0, GM.CurrentMovementManager.gameObject.transform.eulerAngles.y, 0);
+            if (GM.CurrentMovementManager.gameObject.transform.parent == parent.transform)
+            {
+                GM.CurrentMovementManager.gameObject.transform.SetParent(null);
+                GM.CurrentMovementManager.gameObject.transform.eulerAngles = new Vector3(0, GM.CurrentMovementManager.gameObject.transform.eulerAngles.y, 0);
+            }
             // The head proxy is owned by this component and destroyed with it.
             Destroy(followhead.gameObject);
         }

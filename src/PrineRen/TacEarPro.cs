@@ -73,6 +73,7 @@ namespace PrineRen
         {
             GM.CurrentSceneSettings.ShotFiredEvent -= OnShotFired;
             GM.CurrentSceneSettings.SosiggunFiredEvent -= OnSosigGunFired;
+            AudioListener.volume = soundvolumeNorm;
         }
     }
 }

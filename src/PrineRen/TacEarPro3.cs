@@ -92,6 +92,7 @@ namespace PrineRen
         {
             GM.CurrentSceneSettings.ShotFiredEvent -= OnShotFired;
             GM.CurrentSceneSettings.SosiggunFiredEvent -= OnSosigGunFired;
+            AudioListener.volume = soundvolumeNorm;
         }
     }
 }

@@ -412,8 +412,8 @@ namespace PrineRen
     }
 	
 	/// <summary>
-	/// Draws a 1 cm line between a joined pair. The LineRenderer is added to objB once, on the
-	/// first frame both objects exist.
+	/// Draws a 1 cm line between a joined pair. The LineRenderer is added once, on a new child of
+	/// objB, on the first frame both objects exist.
 	/// </summary>
 	public class ToolGunLine: MonoBehaviour
 	{
@@ -440,7 +440,9 @@ namespace PrineRen
 				
 				if (!rendered) {
 					
-					LR = objB.AddComponent<LineRenderer>();
+					LR = new GameObject("ToolGunLine").AddComponent<LineRenderer>();
+					
+					LR.transform.SetParent(objB.transform);
 					
 					rendered = true;
 					
