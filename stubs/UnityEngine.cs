@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine, UnityEngine.UI, UnityEngine.AI, UnityEngine.Events),
 // which is not rebuilt here: a plain scene of objects, the engine's calls into behaviours and the
 // math with the engine's conventions (left-handed, y up, z forward, degrees), with only the members
-// that the mods, the example and the job tests call. `Host` holds what the engine's player loop does.
+// that the mods, the example and the tests call. `Host` holds what the engine's player loop does.
 using System;
 using System.Collections;
 using System.Collections.Generic;

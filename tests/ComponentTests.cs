@@ -3,7 +3,7 @@ using PrineRen;
 using UnityEngine;
 using Xunit;
 
-// Jobs 7, 12, 13 and 14: liveries, parts shown while slotted, head-following geometry, one of two shown.
+// Liveries, parts shown while slotted, head-following geometry, one of two shown.
 public class ComponentTests
 {
     static FVRQuickBeltSlot Slot(bool player)

@@ -3,7 +3,7 @@ using PrineRen;
 using UnityEngine;
 using Xunit;
 
-// Jobs 8 to 11: the ComTac headset and the ear pro (physical object, attachment, attachment with case).
+// The ComTac headset and the ear pro (physical object, attachment, attachment with case).
 public class EarProTests
 {
     static T Play<T, TMain>() where T : MonoBehaviour where TMain : Component

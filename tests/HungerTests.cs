@@ -2,7 +2,7 @@ using PrineRen;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5 and 6: the beef can and the hAt system's levels.
+// The beef can and the hAt system's levels.
 public class HungerTests
 {
     static BeefCan can;

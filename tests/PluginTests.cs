@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using ZalteVo;
 
-// Jobs 1 to 4: the plugins, woken as BepInEx does, and the wrist menu.
+// The plugins, woken as BepInEx does, and the wrist menu.
 public class PluginTests
 {
     static readonly string[] Foods = { "BeefCan(Clone)", "MRE(Clone)" };

@@ -3,7 +3,7 @@ using PrineRen;
 using UnityEngine;
 using Xunit;
 
-// Job 15: riding a moving platform.
+// Riding a moving platform.
 public class RideTests
 {
     static RideWhenPlayerIsOn ride;

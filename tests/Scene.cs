@@ -9,7 +9,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The host's part that the job tests share: a fresh scene with the player and the scene settings,
+/// The host's part that the tests share: a fresh scene with the player and the scene settings,
 /// objects that play a prefab, frames, and what the mods and the stand-ins wrote to the console.
 /// </summary>
 static class Scene

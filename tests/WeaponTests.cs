@@ -5,7 +5,7 @@ using PrineRen;
 using UnityEngine;
 using Xunit;
 
-// Jobs 16 to 19: the 2K11 launcher, the 1S91 radar, the 2K11 missile and the tool gun.
+// The 2K11 launcher, the 1S91 radar, the 2K11 missile and the tool gun.
 public class WeaponTests
 {
     static Radar1S91 Radar()
