@@ -38,44 +38,44 @@ namespace ZalteVo
             }, new List<Vector3>()
             {
                     new Vector3(0, 150, 0),
-            }, new Vector2(1200f, 150f), new Vector2(340f, 45f), new ButtonClick(this.OnEatButtonClicked), "hAt System: " + isHATspawned, out eatText);
+            }, new Vector2(1200f, 150f), new Vector2(340f, 45f), OnEatButtonClicked, "hAt System: " + isHATspawned, out eatText);
 
             #endregion
         }
         private void InitButton(List<int> pageIndices, List<Vector3> positions, Vector2 sizeDelta, Vector2 boxSize, ButtonClick clickMethod, string defaultText, out Text textOut)
         {
-            GameObject gameObject = Object.Instantiate<GameObject>(global::Menu.BaseButton, base.transform);
-            RectTransform component = gameObject.GetComponent<RectTransform>();
-            component.anchorMax = new Vector2(0.5f, 0.5f);
-            component.anchorMin = new Vector2(0.5f, 0.5f);
-            component.sizeDelta = sizeDelta;
-            component.GetChild(0).GetComponent<RectTransform>().sizeDelta = sizeDelta;
-            BoxCollider component2 = gameObject.GetComponent<BoxCollider>();
-            component2.size = new Vector3(boxSize.x, boxSize.y, component2.size.z);
-            gameObject.transform.localPosition = positions[0];
-            gameObject.transform.localRotation = Quaternion.identity;
-            Object.Destroy(gameObject.GetComponent<FVRWristMenuSectionButton>());
-            gameObject.GetComponent<Text>().text = defaultText;
-            FVRPointableButton component3 = gameObject.GetComponent<FVRPointableButton>();
+            GameObject buttonObject = Object.Instantiate(global::Menu.BaseButton, base.transform);
+            RectTransform rectTransform = buttonObject.GetComponent<RectTransform>();
+            rectTransform.anchorMax = new Vector2(0.5f, 0.5f);
+            rectTransform.anchorMin = new Vector2(0.5f, 0.5f);
+            rectTransform.sizeDelta = sizeDelta;
+            rectTransform.GetChild(0).GetComponent<RectTransform>().sizeDelta = sizeDelta;
+            BoxCollider boxCollider = buttonObject.GetComponent<BoxCollider>();
+            boxCollider.size = new Vector3(boxSize.x, boxSize.y, boxCollider.size.z);
+            buttonObject.transform.localPosition = positions[0];
+            buttonObject.transform.localRotation = Quaternion.identity;
+            Object.Destroy(buttonObject.GetComponent<FVRWristMenuSectionButton>());
+            buttonObject.GetComponent<Text>().text = defaultText;
+            FVRPointableButton pointableButton = buttonObject.GetComponent<FVRPointableButton>();
 
-            Text buttonText = gameObject.GetComponent<Text>();
+            Text buttonText = buttonObject.GetComponent<Text>();
             textOut = buttonText;
-            component3.Button.onClick.AddListener(() =>
+            pointableButton.Button.onClick.AddListener(() =>
             {
                 clickMethod.Invoke(buttonText);
             });
             for (int i = 0; i < pageIndices.Count; i++)
             {
-                List<KeyValuePair<FVRPointableButton, Vector3>> list;
-                if (pages.TryGetValue(pageIndices[i], out list))
+                List<KeyValuePair<FVRPointableButton, Vector3>> pageButtons;
+                if (pages.TryGetValue(pageIndices[i], out pageButtons))
                 {
-                    list.Add(new KeyValuePair<FVRPointableButton, Vector3>(component3, positions[i]));
+                    pageButtons.Add(new KeyValuePair<FVRPointableButton, Vector3>(pointableButton, positions[i]));
                 }
                 else
                 {
                     pages.Add(pageIndices[i], new List<KeyValuePair<FVRPointableButton, Vector3>>
                     {
-                        new KeyValuePair<FVRPointableButton, Vector3>(component3, positions[i])
+                        new KeyValuePair<FVRPointableButton, Vector3>(pointableButton, positions[i])
                     });
                 }
             }
@@ -104,21 +104,21 @@ namespace ZalteVo
 
         private void SetPage(int index)
         {
-            List<KeyValuePair<FVRPointableButton, Vector3>> list;
-            if (this.currentPage != -1 && this.pages.TryGetValue(this.currentPage, out list))
+            List<KeyValuePair<FVRPointableButton, Vector3>> currentPageButtons;
+            if (this.currentPage != -1 && this.pages.TryGetValue(this.currentPage, out currentPageButtons))
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < currentPageButtons.Count; i++)
                 {
-                    list[i].Key.gameObject.SetActive(false);
+                    currentPageButtons[i].Key.gameObject.SetActive(false);
                 }
             }
-            List<KeyValuePair<FVRPointableButton, Vector3>> list2;
-            if (this.pages.TryGetValue(index, out list2))
+            List<KeyValuePair<FVRPointableButton, Vector3>> newPageButtons;
+            if (this.pages.TryGetValue(index, out newPageButtons))
             {
-                for (int j = 0; j < list2.Count; j++)
+                for (int j = 0; j < newPageButtons.Count; j++)
                 {
-                    list2[j].Key.gameObject.SetActive(true);
-                    list2[j].Key.GetComponent<RectTransform>().localPosition = list2[j].Value;
+                    newPageButtons[j].Key.gameObject.SetActive(true);
+                    newPageButtons[j].Key.GetComponent<RectTransform>().localPosition = newPageButtons[j].Value;
                 }
             }
             this.currentPage = index;
