@@ -33,27 +33,27 @@ namespace PelriVia
         
         [HarmonyPatch(typeof(FVRWristMenu2), "Awake")]
         [HarmonyPostfix]
-        public static void HATWMAH(FVRWristMenu2 __instance)
+        public static void AddHATButton(FVRWristMenu2 __instance)
         {        
             if (__instance == null)
             {
                 Logger.LogMessage("No FVRWristMenu2");
             }
 
-            bool cc = false;
-            string ccs = "hAt System (Toggle)";
-            foreach (WristMenuButton a in WristMenuAPI.Buttons)
+            bool buttonExists = false;
+            string buttonText = "hAt System (Toggle)";
+            foreach (WristMenuButton button in WristMenuAPI.Buttons)
             {
-                Logger.LogMessage("CC " + a.Text);
-                if (a.Text == ccs)
+                Logger.LogMessage("CC " + button.Text);
+                if (button.Text == buttonText)
                 {
-                    cc = true; 
+                    buttonExists = true; 
                     break;
                 }
             }
-            if (cc == false) 
+            if (buttonExists == false) 
             { 
-                WristMenuAPI.Buttons.Add(new WristMenuButton(ccs, SpawnHAT));
+                WristMenuAPI.Buttons.Add(new WristMenuButton(buttonText, SpawnHAT));
             }
         }
         private static void SpawnHAT(object sender, ButtonClickEventArgs args)
@@ -79,8 +79,8 @@ namespace PelriVia
                 drinkids[2] = IM.GetSpawnerID("EFT JuiceBox Red");
                 drinkids[3] = IM.GetSpawnerID("EFT JuiceBox Yellow");
                 AnvilManager.Run(spawner.SpawnItemsToRayPoint(id, player.Head.transform.position));
-                AnvilManager.Run(spawner.SpawnItemsToRayPoint(foodids[UnityEngine.Random.Range(0, 2)], player.Head.transform.position));
-                AnvilManager.Run(spawner.SpawnItemsToRayPoint(drinkids[UnityEngine.Random.Range(0, 4)], player.Head.transform.position));
+                AnvilManager.Run(spawner.SpawnItemsToRayPoint(foodids[UnityEngine.Random.Range(0, foodids.Length)], player.Head.transform.position));
+                AnvilManager.Run(spawner.SpawnItemsToRayPoint(drinkids[UnityEngine.Random.Range(0, drinkids.Length)], player.Head.transform.position));
                 UnityEngine.Object.Destroy(spawner);
             }
         }
@@ -110,27 +110,27 @@ namespace PelriVia
 
         [HarmonyPatch(typeof(FVRWristMenu2), "Awake")]
         [HarmonyPostfix]
-        public static void SFWMAH(FVRWristMenu2 __instance)
+        public static void AddSFButton(FVRWristMenu2 __instance)
         {
             if (__instance == null)
             {
                 Logger.LogMessage("No FVRWristMenu2");
             }
 
-            bool cc = false;
-            string ccs = "Some food?";
-            foreach (WristMenuButton a in WristMenuAPI.Buttons)
+            bool buttonExists = false;
+            string buttonText = "Some food?";
+            foreach (WristMenuButton button in WristMenuAPI.Buttons)
             {
-                Logger.LogMessage("CC " + a.Text);
-                if (a.Text == ccs)
+                Logger.LogMessage("CC " + button.Text);
+                if (button.Text == buttonText)
                 {
-                    cc = true;
+                    buttonExists = true;
                     break;
                 }
             }
-            if (cc == false)
+            if (buttonExists == false)
             {
-                WristMenuAPI.Buttons.Add(new WristMenuButton(ccs, SpawnSF));
+                WristMenuAPI.Buttons.Add(new WristMenuButton(buttonText, SpawnSF));
             }
         }
         private static void SpawnSF(object sender, ButtonClickEventArgs args)
@@ -146,8 +146,8 @@ namespace PelriVia
                 drinkids[1] = IM.GetSpawnerID("EFT JuiceBox Green");
                 drinkids[2] = IM.GetSpawnerID("EFT JuiceBox Red");
                 drinkids[3] = IM.GetSpawnerID("EFT JuiceBox Yellow");
-                AnvilManager.Run(spawner.SpawnItemsToRayPoint(foodids[UnityEngine.Random.Range(0, 2)], player.Head.transform.position));
-                AnvilManager.Run(spawner.SpawnItemsToRayPoint(drinkids[UnityEngine.Random.Range(0, 4)], player.Head.transform.position));
+                AnvilManager.Run(spawner.SpawnItemsToRayPoint(foodids[UnityEngine.Random.Range(0, foodids.Length)], player.Head.transform.position));
+                AnvilManager.Run(spawner.SpawnItemsToRayPoint(drinkids[UnityEngine.Random.Range(0, drinkids.Length)], player.Head.transform.position));
                 UnityEngine.Object.Destroy(spawner);
                 Logger.LogMessage("You are welcome.");
 
