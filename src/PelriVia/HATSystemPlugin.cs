@@ -30,11 +30,11 @@ namespace PelriVia
             headposFood = GM.CurrentPlayerBody.Head.transform;
             headposDrink = GM.CurrentPlayerBody.Head.transform;
 
-            var newBeefCan = UnityEngine.Object.Instantiate(prefabsFood[UnityEngine.Random.Range(0, 2)], headposFood.transform);
-            var newJuiceBox = UnityEngine.Object.Instantiate(prefabsDrink[UnityEngine.Random.Range(0, 4)], headposDrink.transform);
+            var newFood = UnityEngine.Object.Instantiate(prefabsFood[UnityEngine.Random.Range(0, prefabsFood.Length)], headposFood);
+            var newDrink = UnityEngine.Object.Instantiate(prefabsDrink[UnityEngine.Random.Range(0, prefabsDrink.Length)], headposDrink);
 
-            newBeefCan.transform.parent = null;
-            newJuiceBox.transform.parent = null;
+            newFood.transform.parent = null;
+            newDrink.transform.parent = null;
 
             Debug.Log("Random Food and Drink Spawned!");
         }
