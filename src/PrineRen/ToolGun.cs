@@ -138,27 +138,27 @@ namespace PrineRen
                                     // Only the linear axes are locked. Angular motion keeps the
                                     // ConfigurableJoint default of free, so objB can turn about
                                     // the anchor but not move away from it.
-                                    ConfigurableJoint hinge = objB.AddComponent<ConfigurableJoint>();
+                                    ConfigurableJoint joint = objB.AddComponent<ConfigurableJoint>();
 
-                                    hinge.connectedBody = objA.GetComponent<Rigidbody>();
+                                    joint.connectedBody = objA.GetComponent<Rigidbody>();
 
-                                    hinge.xMotion = ConfigurableJointMotion.Locked;
+                                    joint.xMotion = ConfigurableJointMotion.Locked;
 
-                                    hinge.yMotion = ConfigurableJointMotion.Locked;
+                                    joint.yMotion = ConfigurableJointMotion.Locked;
 
-                                    hinge.zMotion = ConfigurableJointMotion.Locked;
+                                    joint.zMotion = ConfigurableJointMotion.Locked;
 
 
 
                                     // The line component sits on objB and draws between the two
                                     // joined bodies.
-                                    ToolGunLine tgl = objB.AddComponent<ToolGunLine>();
+                                    ToolGunLine line = objB.AddComponent<ToolGunLine>();
 
-                                    tgl.objA = objA;
+                                    line.objA = objA;
 
-                                    tgl.objB = objB;
+                                    line.objB = objB;
 
-                                    tgl.mat = mathinge;
+                                    line.mat = mathinge;
 
                                 }
 
@@ -221,21 +221,21 @@ namespace PrineRen
 
 
 
-                                    FixedJoint hinge = objB.AddComponent<FixedJoint>();
+                                    FixedJoint joint = objB.AddComponent<FixedJoint>();
 
-                                    hinge.connectedBody = objA.GetComponent<Rigidbody>();
-
-
+                                    joint.connectedBody = objA.GetComponent<Rigidbody>();
 
 
 
-                                    ToolGunLine tgl = objB.AddComponent<ToolGunLine>();
 
-                                    tgl.objA = objA;
 
-                                    tgl.objB = objB;
+                                    ToolGunLine line = objB.AddComponent<ToolGunLine>();
 
-                                    tgl.mat = matfixed;
+                                    line.objA = objA;
+
+                                    line.objB = objB;
+
+                                    line.mat = matfixed;
 
                                 }
 
@@ -298,39 +298,39 @@ namespace PrineRen
 
 
 
-                                    SpringJoint hinge = objB.AddComponent<SpringJoint>();
+                                    SpringJoint joint = objB.AddComponent<SpringJoint>();
 
-                                    hinge.connectedBody = objA.GetComponent<Rigidbody>();
+                                    joint.connectedBody = objA.GetComponent<Rigidbody>();
 
-                                    hinge.spring = 25f;
+                                    joint.spring = 25f;
 
-                                    hinge.damper = 5f;
+                                    joint.damper = 5f;
 
-                                    hinge.tolerance = 0.025f;
+                                    joint.tolerance = 0.025f;
 
                                     // Both anchors are at the bodies' own origins and
                                     // auto-configure is off. With the default min and max
                                     // distances the rest length is zero, so the spring pulls the
                                     // two origins together.
-                                    hinge.anchor = new Vector3(0, 00, 0);
+                                    joint.anchor = new Vector3(0, 0, 0);
 
-                                    hinge.autoConfigureConnectedAnchor = false;
+                                    joint.autoConfigureConnectedAnchor = false;
 
-                                    hinge.connectedAnchor = new Vector3(0, 0, 0);
-
-
+                                    joint.connectedAnchor = new Vector3(0, 0, 0);
 
 
 
 
 
-                                    ToolGunLine tgl = objB.AddComponent<ToolGunLine>();
 
-                                    tgl.objA = objA;
 
-                                    tgl.objB = objB;
+                                    ToolGunLine line = objB.AddComponent<ToolGunLine>();
 
-                                    tgl.mat = matspring;
+                                    line.objA = objA;
+
+                                    line.objB = objB;
+
+                                    line.mat = matspring;
 
                                 }
 
