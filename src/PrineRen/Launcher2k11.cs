@@ -114,7 +114,7 @@ namespace PrineRen
 
                     }
 
-                    lookatobj.transform.forward = Vector3.RotateTowards(lookatobj.transform.forward, radar.mark.gameObject.transform.position - lookatobj.transform.position, 360, 360);
+                    lookatobj.transform.forward = Vector3.RotateTowards(lookatobj.transform.forward, radar.mark.transform.position - lookatobj.transform.position, 360, 360);
 
 
                     frameX.transform.localEulerAngles = new Vector3(Mathf.Lerp(frameX.transform.localEulerAngles.x, 0, 0.1f), 0, 0);

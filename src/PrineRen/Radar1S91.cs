@@ -210,11 +210,11 @@ namespace PrineRen
 			
 				mark.SetActive(true);
 			
-				mark.transform.position = nearestAI.transform.position;
+				mark.transform.position = nearestAI.position;
 			
 				AxisLookAt(lookAtObj.transform, nearestAI.position, Vector3.forward);
 			
-				distanceNearest = Vector3.Distance(player.position, nearestAI.transform.position);
+				distanceNearest = Vector3.Distance(player.position, nearestAI.position);
 				
 				if(distanceNearest > 2000)
 				

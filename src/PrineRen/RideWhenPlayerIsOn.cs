@@ -27,7 +27,7 @@ namespace PrineRen
             if (other.gameObject == followhead)
             {
 
-                GM.CurrentMovementManager.gameObject.transform.SetParent(parent.transform);
+                GM.CurrentMovementManager.gameObject.transform.SetParent(parent);
 
             }
 
@@ -57,7 +57,7 @@ namespace PrineRen
         void OnDisable()
         {
 
-            if (GM.CurrentMovementManager.gameObject.transform.parent == parent.transform)
+            if (GM.CurrentMovementManager.gameObject.transform.parent == parent)
             {
                 GM.CurrentMovementManager.gameObject.transform.SetParent(null);
                 GM.CurrentMovementManager.gameObject.transform.eulerAngles = new Vector3(0, GM.CurrentMovementManager.gameObject.transform.eulerAngles.y, 0);
@@ -66,13 +66,13 @@ namespace PrineRen
 
         void OnDestroy()
         {
-            if (GM.CurrentMovementManager.gameObject.transform.parent == parent.transform)
+            if (GM.CurrentMovementManager.gameObject.transform.parent == parent)
             {
                 GM.CurrentMovementManager.gameObject.transform.SetParent(null);
                 GM.CurrentMovementManager.gameObject.transform.eulerAngles = new Vector3(0, GM.CurrentMovementManager.gameObject.transform.eulerAngles.y, 0);
             }
             // The head proxy is owned by this component and destroyed with it.
-            Destroy(followhead.gameObject);
+            Destroy(followhead);
         }
 
     }
