@@ -5,8 +5,8 @@ namespace PrineRen
 {
     public class ComTacHeadset : MonoBehaviour
     {
-        private AudioSource[] ac;
-        private AudioClip[] aclip;
+        private AudioSource[] audioSources;
+        private AudioClip[] audioClips;
         public AudioEvent[] ade;
         public GameObject powerswitch;
         public float limit;
@@ -64,7 +64,7 @@ namespace PrineRen
 
         private void Update()
         {
-            ac = Resources.FindObjectsOfTypeAll(typeof(AudioSource)) as AudioSource[];
+            audioSources = Resources.FindObjectsOfTypeAll(typeof(AudioSource)) as AudioSource[];
 
             if (isHeaded)
             {
