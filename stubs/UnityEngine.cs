@@ -225,7 +225,6 @@ namespace UnityEngine
         internal bool template, active = true;
         public int layer;
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject(string name, params Type[] components)
         {
